@@ -1,0 +1,12 @@
+using Billing_middleware_api.Modal;
+using Microsoft.AspNetCore.Mvc;
+using System;
+using System.Threading.Tasks;
+
+namespace Billing_middleware_api.Repository
+{
+    public interface PrinitBillRepository : IDisposable
+    {
+        Task<byte[]> PdfPreview(Commonconstrians data);
+    }
+}
