@@ -20,7 +20,7 @@ namespace Billing_middleware_api.Service
      public byte[] GeneratePdfFromHtmlAndJson(string wrappedBodyHtml, string wrappedHeaderHtml)
     {
         // Path to wkhtmltopdf executable (published in your app folder)
-        string wkhtmltopdfPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "wkhtmltopdf\\bin\\wkhtmltopdf.exe");
+        string wkhtmltopdfPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "wkhtmltopdf", "bin", "wkhtmltopdf.exe");
 
         // Output PDF file path (temporary)
         string outputPdfPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString() + "_output.pdf");
