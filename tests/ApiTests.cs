@@ -1,5 +1,8 @@
 using System.Net;
+using System.Net.Http.Json;
+using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Xunit;
@@ -33,6 +36,35 @@ public class ApiTests : IClassFixture<WebApplicationFactory<Program>>
         Assert.Equal("bill1.pdf", response.Content.Headers.ContentDisposition?.FileNameStar);
         var bytes = await response.Content.ReadAsByteArrayAsync();
         Assert.Equal("%PDF", Encoding.ASCII.GetString(bytes, 0, 4));
+    }
+
+    [Fact]
+    public async Task PdfPreviewRunsNoScriptAndFetchesNothing()
+    {
+        using var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var fetched = false;
+        _ = Task.Run(() => { while (true) { listener.AcceptTcpClient().Close(); fetched = true; } });
+        var html = $"<p>Total 42</p><img src='http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/logo.png'>" +
+            "<script>document.write(\"<p style='page-break-before: always'>Item B</p>\")</script>";
+
+        var response = await factory.CreateClient().PostAsJsonAsync("/PrintBill/PdfPreviewbyHandler",
+            new { html, header_data = "ACME", pdfname = "bill1" });
+
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        Assert.False(fetched);
+        var pdf = Encoding.Latin1.GetString(await response.Content.ReadAsByteArrayAsync());
+        Assert.Single(Regex.Matches(pdf, @"/Type /Page\b"));
+    }
+
+    [Fact]
+    public async Task PdfPreviewOfALongBillWithManyWarningsDoesNotHang()
+    {
+        var html = string.Concat(Enumerable.Range(0, 2000).Select(i => $"<p><img src='http://localhost/item{i}.png'> Item {i}</p>"));
+        var response = await Task.Run(() => factory.CreateClient().PostAsJsonAsync("/PrintBill/PdfPreviewbyHandler",
+            new { html, header_data = "ACME", pdfname = "long" })).WaitAsync(TimeSpan.FromSeconds(60));
+
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
     }
 
     [Fact]

@@ -33,10 +33,11 @@ namespace Billing_middleware_api.Service
         File.WriteAllText(headerFilePath, wrappedHeaderHtml);
 
         // Construct arguments for wkhtmltopdf
-        // Pages may only load their own files from disk, not other local files
-        string arguments = $"--disable-local-file-access --allow \"{bodyFilePath}\" --allow \"{headerFilePath}\" --footer-left \"Page [page] of [toPage]\" --footer-font-size 10 --header-html \"{headerFilePath}\" --margin-top 50mm   --margin-bottom 20mm \"{bodyFilePath}\" \"{outputPdfPath}\"";
+        // Pages may only load their own files from disk, not other local files, run no scripts
+        // and fetch nothing from the network: their requests go to a proxy on a closed local port
+        string arguments = $"--disable-javascript --proxy socks5://127.0.0.1:1 --disable-local-file-access --allow \"{bodyFilePath}\" --allow \"{headerFilePath}\" --footer-left \"Page [page] of [toPage]\" --footer-font-size 10 --header-html \"{headerFilePath}\" --margin-top 50mm   --margin-bottom 20mm \"{bodyFilePath}\" \"{outputPdfPath}\"";
         // Run wkhtmltopdf process
-        var process = new Process
+        using var process = new Process
         {
             StartInfo = new ProcessStartInfo
             {
@@ -48,22 +49,30 @@ namespace Billing_middleware_api.Service
                 CreateNoWindow = true
             }
         };
-        process.Start();
-        process.WaitForExit();
-
-        if (process.ExitCode != 0)
+        byte[] pdfBytes;
+        try
         {
+            process.Start();
+            // Drain both pipes while it runs, so that it never blocks on a full one
+            _ = process.StandardOutput.ReadToEndAsync();
             string error = process.StandardError.ReadToEnd();
-            throw new Exception("PDF generation failed: " + error);
+            process.WaitForExit();
+
+            if (process.ExitCode != 0)
+            {
+                throw new Exception("PDF generation failed: " + error);
+            }
+
+            // Read generated PDF file bytes
+            pdfBytes = File.ReadAllBytes(outputPdfPath);
         }
-
-        // Read generated PDF file bytes
-        byte[] pdfBytes = File.ReadAllBytes(outputPdfPath);
-
-        // Cleanup
-        File.Delete(bodyFilePath);
-        File.Delete(headerFilePath);
-        File.Delete(outputPdfPath);
+        finally
+        {
+            // Cleanup
+            File.Delete(bodyFilePath);
+            File.Delete(headerFilePath);
+            File.Delete(outputPdfPath);
+        }
 
         return pdfBytes;
     }
