@@ -9,7 +9,7 @@ builder.Services.AddControllers();
 builder.Services.AddEndpointsApiExplorer();
 builder.Services.AddSwaggerGen();
 // Register your repository/service
-builder.Services.AddScoped<PrinitBillRepository, PrintBillService>();
+builder.Services.AddScoped<PrintBillRepository, PrintBillService>();
 // Allow all origins (CORS fix)
 builder.Services.AddCors(options =>
 {

@@ -10,15 +10,15 @@ namespace Billing_middleware_api.Controllers;
 [Route("[controller]")]
 public class PrintBillController : Controller
 {
-    public readonly PrinitBillRepository PrinitBillRepository;
-    public PrintBillController(PrinitBillRepository _PrinitBillRepository)
+    public readonly PrintBillRepository PrintBillRepository;
+    public PrintBillController(PrintBillRepository _PrintBillRepository)
     {
-        PrinitBillRepository = _PrinitBillRepository;
+        PrintBillRepository = _PrintBillRepository;
     }
     [HttpPost("PdfPreviewbyHandler")]
     public async Task<object> PdfPreviewbyHandler([FromBody] Commonconstrians data)
     {
-        var pdfAsByteArray = await PrinitBillRepository.PdfPreview(data);
+        var pdfAsByteArray = await PrintBillRepository.PdfPreview(data);
         return File(pdfAsByteArray, "application/pdf", data.pdfname + ".pdf");
     }
 }

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace Billing_middleware_api.Service
 {
-    public class PrintBillService : PrinitBillRepository, IDisposable
+    public class PrintBillService : PrintBillRepository, IDisposable
     {
         public void Dispose() { }
         public async Task<byte[]> PdfPreview(Modal.Commonconstrians data)

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 namespace Billing_middleware_api.Repository
 {
-    public interface PrinitBillRepository : IDisposable
+    public interface PrintBillRepository : IDisposable
     {
         Task<byte[]> PdfPreview(Commonconstrians data);
     }
