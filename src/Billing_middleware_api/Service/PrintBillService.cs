@@ -10,7 +10,7 @@ namespace Billing_middleware_api.Service
     public class PrintBillService : PrintBillRepository, IDisposable
     {
         public void Dispose() { }
-        public async Task<byte[]> PdfPreview(Modal.Commonconstrians data)
+        public async Task<byte[]> PdfPreview(Commonconstrians data)
         {
             string wrappedBody = WrapBody(data.html, "PDF Body");
             string wrappedHeader = WrapHeader(data.header_data, "PDF Header");
@@ -122,13 +122,6 @@ namespace Billing_middleware_api.Service
         </body>
         </html>";
         }
-
-        public class Commonconstrians
-        {
-            public string html { get; set; }
-            public string header_data { get; set; }
-        }
-
 
     }
 }
