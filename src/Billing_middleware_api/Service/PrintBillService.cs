@@ -14,8 +14,7 @@ namespace Billing_middleware_api.Service
         {
             string wrappedBody = WrapBody(data.html, "PDF Body");
             string wrappedHeader = WrapHeader(data.header_data, "PDF Header");
-            var pdfBytes = GeneratePdfFromHtmlAndJson(wrappedBody, wrappedHeader);
-            return pdfBytes;
+            return GeneratePdfFromHtmlAndJson(wrappedBody, wrappedHeader);
         }
      public byte[] GeneratePdfFromHtmlAndJson(string wrappedBodyHtml, string wrappedHeaderHtml)
     {
